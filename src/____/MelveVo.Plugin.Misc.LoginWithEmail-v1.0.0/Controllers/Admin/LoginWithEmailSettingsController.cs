@@ -1,0 +1,187 @@
+using MelveVo.Plugin.Misc.LoginWithEmail.Constants;
+using MelveVo.Plugin.Misc.LoginWithEmail.Logger;
+using MelveVo.Plugin.Misc.LoginWithEmail.Models.Admin;
+using Microsoft.AspNetCore.Mvc;
+using Nop.Core;
+
+using Nop.Services.Configuration;
+using Nop.Services.Localization;
+using Nop.Services.Logging;
+using Nop.Services.Messages;
+using Nop.Services.Security;
+using Nop.Web.Framework;
+using Nop.Web.Framework.Controllers;
+using Nop.Web.Framework.Mvc.Filters;
+using System;
+using System.IO;
+using System.Threading.Tasks;
+
+namespace MelveVo.Plugin.Misc.LoginWithEmail.Controllers.Admin
+{
+    [AutoValidateAntiforgeryToken]
+    [AuthorizeAdmin(false)]
+    [Area(AreaNames.Admin)]
+    public class LoginWithEmailSettingsController : BasePluginController
+    {
+        #region Fields
+        private readonly ISettingService _settingService;
+        private readonly IPermissionService _permissionService;
+        private readonly ICustomerActivityService _customerActivityService;
+        private readonly ILocalizationService _localizationService;
+        private readonly INotificationService _notificationService;
+        private readonly IStoreContext _storeContext;
+        private readonly TestDataPlugin fnstest;
+        private bool isvalidate=false;
+        private ZENDATRALogger logger;
+        #endregion
+
+        #region Ctor
+        public LoginWithEmailSettingsController(ISettingService settingService,
+
+            IPermissionService permissionService,
+            ICustomerActivityService customerActivityService,
+            ILocalizationService localizationService,
+            INotificationService notificationService,
+            IStoreContext storeContext)
+        {
+            _permissionService = permissionService;
+            _settingService = settingService;
+            _customerActivityService = customerActivityService;
+            _localizationService = localizationService;
+            _notificationService = notificationService;
+            _storeContext=storeContext;
+            fnstest = new TestDataPlugin();
+            logger = new ZENDATRALogger(false);
+        }
+        #endregion
+
+        #region Utilities
+
+        /// <summary>
+        /// Prepare view path
+        /// </summary>
+        private string GetViewPath(string viewname)
+        {
+            return ZYHBAD.ZCFE + viewname + ZYHBAD.CFGF;
+        }
+
+        /// <summary>
+        /// Show error notification
+        /// </summary>
+        /// <param name="message">Message</param>
+        /// <param name="encode">Whether to HTML-encode message text</param>
+        private void ErrorNotification(string message, bool encode = true)
+        {
+            _notificationService.ErrorNotification(message, encode);
+        }
+
+        /// <summary>
+        /// Show success notification
+        /// </summary>
+        /// <param name="message">Message</param>
+        /// <param name="encode">Whether to HTML-encode message text</param>
+        private void SuccessNotification(string message, bool encode = true)
+        {
+            _notificationService.SuccessNotification(message, encode);
+        }
+
+        private async Task CheckTestDataAsync()
+        {
+
+            if (fnstest.IsExpired)
+            {
+                ErrorNotification(await _localizationService.GetResourceAsync(ZYHBAD.EAZB), true);
+             
+            }
+            else
+            {
+                if (!fnstest.IsRegisted)
+                {
+                    ErrorNotification(await _localizationService.GetResourceAsync(ZYHBAD.IAJU), true);
+          
+                }
+
+            }
+        }
+        #endregion
+
+        #region Methods
+
+        public async Task<IActionResult> Configure()
+        {
+            if (!await _permissionService.AuthorizeAsync(StandardPermissionProvider.ManageSettings))
+                return AccessDeniedView();
+            await InstallLocaleResources.UpdateAsync();
+            var storeScope = await _storeContext.GetActiveStoreScopeConfigurationAsync();
+            var eUEMailLoginSettings = await _settingService.LoadSettingAsync<LoginWithEmailSettings>(storeScope);
+            var model = new ConfigureModel
+            {
+                ActiveStoreScopeConfiguration = storeScope,
+                IsRegisted = fnstest.IsRegisted,
+                StoreUrl = fnstest.StoreUrl,
+                SerialNumber = eUEMailLoginSettings.SerialNumber,
+                showDebugInfo = eUEMailLoginSettings.showDebugInfo,
+                Enabled = eUEMailLoginSettings.Enabled
+            };
+            if (storeScope > 0)
+                model.Enabled_OverrideForStore = await _settingService.SettingExistsAsync(eUEMailLoginSettings, x => x.Enabled, storeScope);   
+            await CheckTestDataAsync();
+            return View(GetViewPath(MainEntityNames.EueBackendConfigure), model);
+        }
+
+        [HttpPost]
+        [FormValueRequired("save")]
+        public async Task<IActionResult> Configure(ConfigureModel model)
+        {
+            if (!await _permissionService.AuthorizeAsync(StandardPermissionProvider.ManageSettings))
+                return AccessDeniedView();
+            if (!ModelState.IsValid)
+                return await Configure();
+            var storeScope = await _storeContext.GetActiveStoreScopeConfigurationAsync();
+            var eUEMailLoginSettings = await _settingService.LoadSettingAsync<LoginWithEmailSettings>(storeScope);
+            eUEMailLoginSettings.showDebugInfo = model.showDebugInfo;
+            eUEMailLoginSettings.SerialNumber = string.IsNullOrEmpty(model.SerialNumber) ? "":model.SerialNumber.Trim();
+            eUEMailLoginSettings.Enabled = model.Enabled;
+            await _settingService.SaveSettingAsync(eUEMailLoginSettings, x => x.showDebugInfo,0,false);
+            await _settingService.SaveSettingAsync(eUEMailLoginSettings, x => x.SerialNumber,0, false);
+            await _settingService.SaveSettingOverridablePerStoreAsync(eUEMailLoginSettings, x => x.Enabled, model.Enabled_OverrideForStore, storeScope, false);
+            await _settingService.ClearCacheAsync();
+            await fnstest.RefreshRegisterAsync();
+
+            //activity log
+            await _customerActivityService.InsertActivityAsync(ZYHBAD.AQZD, await _localizationService.GetResourceAsync(ZYHBAD.CIAP), null);
+            SuccessNotification(await _localizationService.GetResourceAsync(ZYHBAD.ZDWF));
+            return await Configure();
+
+
+        }
+
+    
+
+        public async Task<IActionResult> ClearLogFile()
+        {
+            if (!await _permissionService.AuthorizeAsync(StandardPermissionProvider.ManageSettings))
+                return AccessDeniedView();
+
+            logger.ClearLogFile();
+
+            return RedirectToAction("configure", "Admin", new { area = AreaNames.Admin });
+        }
+
+        public async Task<IActionResult> GetLogFile()
+        {
+            if (!await _permissionService.AuthorizeAsync(StandardPermissionProvider.ManageSettings))
+                return AccessDeniedView();
+
+            var logFileBytes = await logger.ReadAllBytesAsync();
+            if (logFileBytes is not null)
+            {
+                return File(logFileBytes, "application/x-zip-compressed", Path.GetFileName(logger.GetLogFilePath()));
+            }
+
+            return RedirectToAction("configure", "Admin", new { area = AreaNames.Admin });
+        }
+        #endregion
+
+    }
+}
