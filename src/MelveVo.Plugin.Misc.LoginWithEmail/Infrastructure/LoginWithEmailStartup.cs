@@ -8,7 +8,6 @@ using Microsoft.Extensions.DependencyInjection;
 using Nop.Core.Infrastructure;
 using Nop.Data;
 using Nop.Services.Common;
-using Nop.Web.Framework.Infrastructure.Extensions;
 
 namespace MelveVo.Plugin.Misc.LoginWithEmail.Infrastructure
 {

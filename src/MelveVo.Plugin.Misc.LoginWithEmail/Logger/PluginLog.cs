@@ -15,5 +15,13 @@ namespace MelveVo.Plugin.Misc.LoginWithEmail.Logger
         public static string Folder { get { return "Plugins"; } }
 
         public static DateTime NopCommerceReleaseDate { get { return new DateTime(2021, 3, 11); } }
+
+        public static string ViewExtension { get { return ".cshtml"; } }
+
+        public static string ThemeFolder { get { return "~/Plugins/MelveVo.Plugin.Misc.LoginWithEmail/Themes"; } }
+
+        public static string DefaultThemeFolder { get { return "~/Plugins/MelveVo.Plugin.Misc.LoginWithEmail/Views"; } }
+
+        public static string AdminConfig { get { return "Admin/LoginWithEmailSettings/Configure"; } }
     }
 }

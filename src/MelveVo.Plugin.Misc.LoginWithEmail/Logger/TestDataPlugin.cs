@@ -34,7 +34,7 @@ namespace MelveVo.Plugin.Misc.LoginWithEmail.Logger
             ISettingService settingService = EngineContext.Current.Resolve<ISettingService>();
             if (settingService != null)
             {
-                this.Serial = (await settingService.GetSettingByKeyAsync<string>(PluginLog.SystemName3)) ?? "";
+                this.Serial = (await settingService.GetSettingByKeyAsync<string>($"{nameof(LoginWithEmailSettings)}.{nameof(LoginWithEmailSettings.SerialNumber)}")) ?? "";
                 this.Serial = this.Serial.Trim();
                 if (!(this.Serial.Equals("scpfoundation") || this.Serial.Equals("daocaokas")))
                     await this.CheckRegistrationAsync();

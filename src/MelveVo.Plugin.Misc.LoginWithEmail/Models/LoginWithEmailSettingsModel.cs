@@ -3,7 +3,7 @@ using Nop.Web.Framework.Mvc.ModelBinding;
 using Nop.Web.Framework.Models;
 namespace MelveVo.Plugin.Misc.LoginWithEmail.Models
 {
-    public class LoginWithEmailSettingsModel : BaseNopModel
+    public record LoginWithEmailSettingsModel : BaseNopModel
     {
         public int ActiveStoreScopeConfiguration { get; set; }
         

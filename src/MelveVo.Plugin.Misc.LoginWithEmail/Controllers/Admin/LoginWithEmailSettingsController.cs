@@ -165,7 +165,7 @@ namespace MelveVo.Plugin.Misc.LoginWithEmail.Controllers.Admin
 
             logger.ClearLogFile();
 
-            return RedirectToAction("configure", "Admin", new { area = AreaNames.Admin });
+            return RedirectToAction("configure", "LoginWithEmailSettings", new { area = AreaNames.Admin });
         }
 
         public async Task<IActionResult> GetLogFile()
@@ -179,7 +179,7 @@ namespace MelveVo.Plugin.Misc.LoginWithEmail.Controllers.Admin
                 return File(logFileBytes, "application/x-zip-compressed", Path.GetFileName(logger.GetLogFilePath()));
             }
 
-            return RedirectToAction("configure", "Admin", new { area = AreaNames.Admin });
+            return RedirectToAction("configure", "LoginWithEmailSettings", new { area = AreaNames.Admin });
         }
         #endregion
 

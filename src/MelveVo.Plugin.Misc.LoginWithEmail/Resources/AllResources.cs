@@ -1,0 +1,33 @@
+using System.Collections.Generic;
+
+namespace MelveVo.Plugin.Misc.LoginWithEmail.Resources
+{
+    /// <summary>
+    /// The plugin's English locale resources
+    /// </summary>
+    public static class AllResources
+    {
+        public const string PluginResourcesPrefix = "Admin.MelveVo.Plugin.Misc.LoginWithEmail";
+
+        public static Dictionary<string, string> LocaleResources { get; } = new Dictionary<string, string>
+        {
+            [PluginResourcesPrefix + ".Enabled"] = "Enabled",
+            [PluginResourcesPrefix + ".SerialNumber"] = "Serial number",
+            [PluginResourcesPrefix + ".showDebugInfo"] = "Show debug info",
+            [PluginResourcesPrefix + ".StoreUrl"] = "Store URL",
+            [PluginResourcesPrefix + ".IsRegisted"] = "Registered",
+            [PluginResourcesPrefix + ".Save"] = "Save",
+            [PluginResourcesPrefix + ".GetLogFile"] = "Download the debug log",
+            [PluginResourcesPrefix + ".ClearLogFile"] = "Clear the debug log",
+            [PluginResourcesPrefix + ".ActivityLog.EditSettings"] = "Edited the Login with email settings",
+            [PluginResourcesPrefix + ".Saved"] = "The settings have been saved.",
+            [PluginResourcesPrefix + ".Login.UsernameOrEmail"] = "Username or email",
+            [PluginResourcesPrefix + ".Login.Password"] = "Password",
+            [PluginResourcesPrefix + ".Login.RememberMe"] = "Remember me",
+            [PluginResourcesPrefix + ".Login.LogIn"] = "Log in",
+            [PluginResourcesPrefix + ".Login.CheckoutAsGuest"] = "Log in to check out, or check out as a guest.",
+            ["DormeFen.Plugin.Misc.LoginWithEmail.License.Expired"] = "The serial number of Login with email has expired.",
+            ["DormeFen.Plugin.Misc.LoginWithEmail.License.NotRegistered"] = "Login with email is not registered: enter a valid serial number."
+        };
+    }
+}
