@@ -1,4 +1,5 @@
 using MelveVo.Plugin.Misc.LoginWithEmail.Logger;
+using MelveVo.Plugin.Misc.LoginWithEmail.Resources;
 
 namespace MelveVo.Plugin.Misc.LoginWithEmail.Constants
 {
@@ -14,10 +15,10 @@ namespace MelveVo.Plugin.Misc.LoginWithEmail.Constants
 
         /// <summary>Activity type and comment resource of a settings change</summary>
         public const string AQZD = "EditSettings";
-        public const string CIAP = "Admin.MelveVo.Plugin.Misc.LoginWithEmail.ActivityLog.EditSettings";
+        public const string CIAP = AllResources.PluginResourcesPrefix + ".ActivityLog.EditSettings";
 
         /// <summary>Resource of the "settings saved" message</summary>
-        public const string ZDWF = "Admin.MelveVo.Plugin.Misc.LoginWithEmail.Saved";
+        public const string ZDWF = AllResources.PluginResourcesPrefix + ".Saved";
     }
 
     public static class MainEntityNames

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using MelveVo.Plugin.Misc.LoginWithEmail.Constants;
 
 namespace MelveVo.Plugin.Misc.LoginWithEmail.Resources
 {
@@ -19,15 +20,15 @@ namespace MelveVo.Plugin.Misc.LoginWithEmail.Resources
             [PluginResourcesPrefix + ".Save"] = "Save",
             [PluginResourcesPrefix + ".GetLogFile"] = "Download the debug log",
             [PluginResourcesPrefix + ".ClearLogFile"] = "Clear the debug log",
-            [PluginResourcesPrefix + ".ActivityLog.EditSettings"] = "Edited the Login with email settings",
-            [PluginResourcesPrefix + ".Saved"] = "The settings have been saved.",
+            [ZYHBAD.CIAP] = "Edited the Login with email settings",
+            [ZYHBAD.ZDWF] = "The settings have been saved.",
             [PluginResourcesPrefix + ".Login.UsernameOrEmail"] = "Username or email",
             [PluginResourcesPrefix + ".Login.Password"] = "Password",
             [PluginResourcesPrefix + ".Login.RememberMe"] = "Remember me",
             [PluginResourcesPrefix + ".Login.LogIn"] = "Log in",
             [PluginResourcesPrefix + ".Login.CheckoutAsGuest"] = "Log in to check out, or check out as a guest.",
-            ["DormeFen.Plugin.Misc.LoginWithEmail.License.Expired"] = "The serial number of Login with email has expired.",
-            ["DormeFen.Plugin.Misc.LoginWithEmail.License.NotRegistered"] = "Login with email is not registered: enter a valid serial number."
+            [ZYHBAD.EAZB] = "The serial number of Login with email has expired.",
+            [ZYHBAD.IAJU] = "Login with email is not registered: enter a valid serial number."
         };
     }
 }
