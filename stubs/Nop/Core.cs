@@ -185,7 +185,6 @@ namespace Nop.Data
 {
     public static class DataSettingsManager
     {
-        /// <summary>The stand-in keeps its data in memory, which is always there.</summary>
         public static bool IsDatabaseInstalled() => true;
     }
 }

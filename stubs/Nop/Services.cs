@@ -114,7 +114,6 @@ namespace Nop.Services.Localization
         Task DeleteLocaleResourcesAsync(IList<string> resourceNames, int? languageId = null);
     }
 
-    /// <summary>One language.</summary>
     public class LocalizationService(IConfiguration configuration) : ILocalizationService
     {
         private readonly ConcurrentDictionary<string, string> _resources =

@@ -98,7 +98,6 @@ namespace Nop.Web.Infrastructure
 {
     public class BaseRouteProvider
     {
-        /// <summary>Empty: SEO-friendly language URLs are off in the stand-in.</summary>
         protected string GetLanguageRoutePattern() => "";
     }
 }

@@ -121,7 +121,7 @@ namespace MelveVo.Plugin.Misc.LoginWithEmail.Tests
         }
 
         [Fact]
-        public async Task LoginPage_AndCheckoutAsGuest()
+        public async Task LoginPage_AndCheckoutAsGuest_AndThemeOverride()
         {
             using var host = Host();
             var client = host.CreateClient();
@@ -130,6 +130,13 @@ namespace MelveVo.Plugin.Misc.LoginWithEmail.Tests
             Assert.Contains("<label for=\"Username\">Username or email</label>", page);
             Assert.DoesNotContain("as a guest", page);
             Assert.Contains("<p>Log in to check out, or check out as a guest.</p>", await client.GetStringAsync("/login/checkoutasguest"));
+
+            using var themed = Host(("Theme", "Plain"));
+            var view = new FileInfo(themed.Services.GetRequiredService<IWebHostEnvironment>().ContentRootPath + "/Plugins/MelveVo.Plugin.Misc.LoginWithEmail/Themes/Plain/Login.cshtml");
+            view.Directory.Create();
+            File.WriteAllText(view.FullName, "Plain theme");
+            Assert.Equal("Plain theme", await themed.CreateClient().GetStringAsync("/login/"));
+            view.Delete();
         }
 
         [Fact]
