@@ -185,7 +185,6 @@ namespace Nop.Services.Customers
     public class CustomerRegistrationService(CustomerSettings customerSettings, ICustomerService customerService, IHttpContextAccessor httpContextAccessor)
         : ICustomerRegistrationService
     {
-
         public virtual async Task<CustomerLoginResults> ValidateCustomerAsync(string usernameOrEmail, string password)
         {
             var customer = customerSettings.UsernamesEnabled

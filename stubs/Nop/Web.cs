@@ -43,7 +43,6 @@ namespace Nop.Web.Framework.Controllers
     /// <summary>Selects the action only for a POST whose form holds one of the named buttons.</summary>
     public sealed class FormValueRequiredAttribute(params string[] submitButtonNames) : ActionMethodSelectorAttribute
     {
-
         public override bool IsValidForRequest(RouteContext routeContext, ActionDescriptor action)
         {
             var request = routeContext.HttpContext.Request;
