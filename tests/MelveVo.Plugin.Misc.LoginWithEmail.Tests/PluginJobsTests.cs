@@ -7,6 +7,7 @@ using Microsoft.AspNetCore.Mvc.Abstractions;
 using Microsoft.AspNetCore.Mvc.Razor;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.AspNetCore.Routing;
+using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Nop.Services.Configuration;
 using Nop.Services.Localization;
@@ -131,11 +132,11 @@ namespace MelveVo.Plugin.Misc.LoginWithEmail.Tests
             Assert.DoesNotContain("as a guest", page);
             Assert.Contains("<p>Log in to check out, or check out as a guest.</p>", await client.GetStringAsync("/login/checkoutasguest"));
 
-            using var themed = Host(("Theme", "Plain"));
-            var view = new FileInfo(themed.Services.GetRequiredService<IWebHostEnvironment>().ContentRootPath + "/Plugins/MelveVo.Plugin.Misc.LoginWithEmail/Themes/Plain/Login.cshtml");
+            var view = new FileInfo(host.Services.GetRequiredService<IWebHostEnvironment>().ContentRootPath + "/Plugins/MelveVo.Plugin.Misc.LoginWithEmail/Themes/Plain/Login.cshtml");
             view.Directory.Create();
             File.WriteAllText(view.FullName, "Plain theme");
-            Assert.Equal("Plain theme", await themed.CreateClient().GetStringAsync("/login/"));
+            host.Services.GetRequiredService<IConfiguration>()["Theme"] = "Plain";
+            Assert.Equal("Plain theme", await client.GetStringAsync("/login/"));
             view.Delete();
         }
 

@@ -11,6 +11,6 @@ namespace MelveVo.Plugin.Misc.LoginWithEmail.Infrastructure.Cache
         /// <summary>
         /// Key for available (active) themes for storefront
         /// </summary>
-        public static CacheKey THEMES_PATH_CacheKey => new CacheKey("Nop.plugins.loginwithemail.themes.path", Array.Empty<string>());
+        public static CacheKey THEMES_PATH_CacheKey => new CacheKey("Nop.plugins.loginwithemail.themes.path-{0}-{1}", Array.Empty<string>());
     }
 }
