@@ -36,7 +36,7 @@ namespace MelveVo.Plugin.Misc.LoginWithEmail.Services
             var customer = _loginWithEmailSettings.Enabled ? await _customerService.GetCustomerByEmailAsync(usernameOrEmail) : null;
             var result = await base.ValidateCustomerAsync(customer != null && _customerSettings.UsernamesEnabled ? customer.Username : usernameOrEmail, password);
 
-            new ZENDATRALogger(_loginWithEmailSettings.showDebugInfo).WriteLine($"Login \"{usernameOrEmail}\": {result}");
+            new DebugLogger(_loginWithEmailSettings.showDebugInfo).WriteLine($"Login \"{usernameOrEmail}\": {result}");
             return result;
         }
         #endregion

@@ -32,7 +32,7 @@ namespace MelveVo.Plugin.Misc.LoginWithEmail.Controllers.Admin
         private readonly IStoreContext _storeContext;
         private readonly TestDataPlugin fnstest;
         private bool isvalidate=false;
-        private ZENDATRALogger logger;
+        private DebugLogger logger;
         #endregion
 
         #region Ctor
@@ -51,7 +51,7 @@ namespace MelveVo.Plugin.Misc.LoginWithEmail.Controllers.Admin
             _notificationService = notificationService;
             _storeContext=storeContext;
             fnstest = new TestDataPlugin();
-            logger = new ZENDATRALogger(false);
+            logger = new DebugLogger(false);
         }
         #endregion
 

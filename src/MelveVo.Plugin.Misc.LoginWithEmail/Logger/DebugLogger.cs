@@ -8,11 +8,11 @@ namespace MelveVo.Plugin.Misc.LoginWithEmail.Logger
     /// <summary>
     /// Debug log of the plugin, one file under App_Data
     /// </summary>
-    public class ZENDATRALogger
+    public class DebugLogger
     {
         private readonly bool _showDebugInfo;
 
-        public ZENDATRALogger(bool showDebugInfo)
+        public DebugLogger(bool showDebugInfo)
         {
             _showDebugInfo = showDebugInfo;
         }
