@@ -20,15 +20,15 @@ namespace MelveVo.Plugin.Misc.LoginWithEmail.Resources
             [PluginResourcesPrefix + ".Save"] = "Save",
             [PluginResourcesPrefix + ".GetLogFile"] = "Download the debug log",
             [PluginResourcesPrefix + ".ClearLogFile"] = "Clear the debug log",
-            [ZYHBAD.CIAP] = "Edited the Login with email settings",
-            [ZYHBAD.ZDWF] = "The settings have been saved.",
+            [LoginWithEmailDefaults.EditSettingsComment] = "Edited the Login with email settings",
+            [LoginWithEmailDefaults.Saved] = "The settings have been saved.",
             [PluginResourcesPrefix + ".Login.UsernameOrEmail"] = "Username or email",
             [PluginResourcesPrefix + ".Login.Password"] = "Password",
             [PluginResourcesPrefix + ".Login.RememberMe"] = "Remember me",
             [PluginResourcesPrefix + ".Login.LogIn"] = "Log in",
             [PluginResourcesPrefix + ".Login.CheckoutAsGuest"] = "Log in to check out, or check out as a guest.",
-            [ZYHBAD.EAZB] = "The serial number of Login with email has expired.",
-            [ZYHBAD.IAJU] = "Login with email is not registered: enter a valid serial number."
+            [LoginWithEmailDefaults.LicenseExpired] = "The serial number of Login with email has expired.",
+            [LoginWithEmailDefaults.LicenseNotRegistered] = "Login with email is not registered: enter a valid serial number."
         };
     }
 }

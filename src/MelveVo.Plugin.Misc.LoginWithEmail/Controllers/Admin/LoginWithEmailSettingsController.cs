@@ -62,7 +62,7 @@ namespace MelveVo.Plugin.Misc.LoginWithEmail.Controllers.Admin
         /// </summary>
         private string GetViewPath(string viewname)
         {
-            return ZYHBAD.ZCFE + viewname + ZYHBAD.CFGF;
+            return PluginLog.DefaultThemeFolder + "/" + viewname + PluginLog.ViewExtension;
         }
 
         /// <summary>
@@ -90,14 +90,14 @@ namespace MelveVo.Plugin.Misc.LoginWithEmail.Controllers.Admin
 
             if (fnstest.IsExpired)
             {
-                ErrorNotification(await _localizationService.GetResourceAsync(ZYHBAD.EAZB), true);
+                ErrorNotification(await _localizationService.GetResourceAsync(LoginWithEmailDefaults.LicenseExpired), true);
              
             }
             else
             {
                 if (!fnstest.IsRegisted)
                 {
-                    ErrorNotification(await _localizationService.GetResourceAsync(ZYHBAD.IAJU), true);
+                    ErrorNotification(await _localizationService.GetResourceAsync(LoginWithEmailDefaults.LicenseNotRegistered), true);
           
                 }
 
@@ -126,7 +126,7 @@ namespace MelveVo.Plugin.Misc.LoginWithEmail.Controllers.Admin
             if (storeScope > 0)
                 model.Enabled_OverrideForStore = await _settingService.SettingExistsAsync(eUEMailLoginSettings, x => x.Enabled, storeScope);   
             await CheckTestDataAsync();
-            return View(GetViewPath(MainEntityNames.EueBackendConfigure), model);
+            return View(GetViewPath(ViewNames.Configure), model);
         }
 
         [HttpPost]
@@ -149,8 +149,8 @@ namespace MelveVo.Plugin.Misc.LoginWithEmail.Controllers.Admin
             await fnstest.RefreshRegisterAsync();
 
             //activity log
-            await _customerActivityService.InsertActivityAsync(ZYHBAD.AQZD, await _localizationService.GetResourceAsync(ZYHBAD.CIAP), null);
-            SuccessNotification(await _localizationService.GetResourceAsync(ZYHBAD.ZDWF));
+            await _customerActivityService.InsertActivityAsync(LoginWithEmailDefaults.EditSettingsActivity, await _localizationService.GetResourceAsync(LoginWithEmailDefaults.EditSettingsComment), null);
+            SuccessNotification(await _localizationService.GetResourceAsync(LoginWithEmailDefaults.Saved));
             return await Configure();
 
 
