@@ -113,18 +113,18 @@ namespace MelveVo.Plugin.Misc.LoginWithEmail.Controllers.Admin
                 return AccessDeniedView();
             await InstallLocaleResources.UpdateAsync();
             var storeScope = await _storeContext.GetActiveStoreScopeConfigurationAsync();
-            var eUEMailLoginSettings = await _settingService.LoadSettingAsync<LoginWithEmailSettings>(storeScope);
+            var loginWithEmailSettings = await _settingService.LoadSettingAsync<LoginWithEmailSettings>(storeScope);
             var model = new ConfigureModel
             {
                 ActiveStoreScopeConfiguration = storeScope,
                 IsRegisted = fnstest.IsRegisted,
                 StoreUrl = fnstest.StoreUrl,
-                SerialNumber = eUEMailLoginSettings.SerialNumber,
-                showDebugInfo = eUEMailLoginSettings.showDebugInfo,
-                Enabled = eUEMailLoginSettings.Enabled
+                SerialNumber = loginWithEmailSettings.SerialNumber,
+                showDebugInfo = loginWithEmailSettings.showDebugInfo,
+                Enabled = loginWithEmailSettings.Enabled
             };
             if (storeScope > 0)
-                model.Enabled_OverrideForStore = await _settingService.SettingExistsAsync(eUEMailLoginSettings, x => x.Enabled, storeScope);   
+                model.Enabled_OverrideForStore = await _settingService.SettingExistsAsync(loginWithEmailSettings, x => x.Enabled, storeScope);   
             await CheckTestDataAsync();
             return View(GetViewPath(ViewNames.Configure), model);
         }
@@ -138,13 +138,13 @@ namespace MelveVo.Plugin.Misc.LoginWithEmail.Controllers.Admin
             if (!ModelState.IsValid)
                 return await Configure();
             var storeScope = await _storeContext.GetActiveStoreScopeConfigurationAsync();
-            var eUEMailLoginSettings = await _settingService.LoadSettingAsync<LoginWithEmailSettings>(storeScope);
-            eUEMailLoginSettings.showDebugInfo = model.showDebugInfo;
-            eUEMailLoginSettings.SerialNumber = string.IsNullOrEmpty(model.SerialNumber) ? "":model.SerialNumber.Trim();
-            eUEMailLoginSettings.Enabled = model.Enabled;
-            await _settingService.SaveSettingAsync(eUEMailLoginSettings, x => x.showDebugInfo,0,false);
-            await _settingService.SaveSettingAsync(eUEMailLoginSettings, x => x.SerialNumber,0, false);
-            await _settingService.SaveSettingOverridablePerStoreAsync(eUEMailLoginSettings, x => x.Enabled, model.Enabled_OverrideForStore, storeScope, false);
+            var loginWithEmailSettings = await _settingService.LoadSettingAsync<LoginWithEmailSettings>(storeScope);
+            loginWithEmailSettings.showDebugInfo = model.showDebugInfo;
+            loginWithEmailSettings.SerialNumber = string.IsNullOrEmpty(model.SerialNumber) ? "":model.SerialNumber.Trim();
+            loginWithEmailSettings.Enabled = model.Enabled;
+            await _settingService.SaveSettingAsync(loginWithEmailSettings, x => x.showDebugInfo,0,false);
+            await _settingService.SaveSettingAsync(loginWithEmailSettings, x => x.SerialNumber,0, false);
+            await _settingService.SaveSettingOverridablePerStoreAsync(loginWithEmailSettings, x => x.Enabled, model.Enabled_OverrideForStore, storeScope, false);
             await _settingService.ClearCacheAsync();
             await fnstest.RefreshRegisterAsync();
 
