@@ -1,6 +1,7 @@
 using System.ComponentModel.DataAnnotations;
 using System.Threading.Tasks;
 using MelveVo.Plugin.Misc.LoginWithEmail.Logger;
+using MelveVo.Plugin.Misc.LoginWithEmail.Resources;
 using Microsoft.AspNetCore.Http;
 using Nop.Services.Common;
 using Nop.Core;
@@ -41,7 +42,7 @@ namespace MelveVo.Plugin.Misc.LoginWithEmail
 
         public override string GetConfigurationPageUrl()
         {
-            return $"{_webHelper.GetStoreLocation()}" + PluginLog.AdminConfig;
+            return _webHelper.GetStoreLocation() + PluginLog.AdminConfig;
         }
 
         /// <summary>
@@ -71,7 +72,7 @@ namespace MelveVo.Plugin.Misc.LoginWithEmail
         /// <returns>A task that represents the asynchronous operation</returns>
         public override async Task UninstallAsync()
         {
-            await InstallLocaleResources.UnInstallAsync(MelveVo.Plugin.Misc.LoginWithEmail.Resources.AllResources.PluginResourcesPrefix);
+            await InstallLocaleResources.UnInstallAsync(AllResources.PluginResourcesPrefix);
 
             ////settings
             await _settingService.DeleteSettingAsync<LoginWithEmailSettings>();

@@ -16,9 +16,9 @@ namespace MelveVo.Plugin.Misc.LoginWithEmail.Helpers
 
         public static async Task<string> GetViewPathAsync(string viewname)
         {
-            if (!viewname.EndsWith($"{PluginLog.ViewExtension}", StringComparison.InvariantCultureIgnoreCase))
+            if (!viewname.EndsWith(PluginLog.ViewExtension, StringComparison.InvariantCultureIgnoreCase))
             {
-                viewname += $"{PluginLog.ViewExtension}";
+                viewname += PluginLog.ViewExtension;
             }
             return await GetThemesPathAsync(viewname);
         }
@@ -26,12 +26,12 @@ namespace MelveVo.Plugin.Misc.LoginWithEmail.Helpers
         public static async Task<string> GetThemesPathAsync(string file)
         {
             var currentThemeName = await EngineContext.Current.Resolve<IThemeContext>().GetWorkingThemeNameAsync();
-            var cacheManager = EngineContext.Current.Resolve<Nop.Core.Caching.IStaticCacheManager>();
+            var cacheManager = EngineContext.Current.Resolve<IStaticCacheManager>();
 
 
             return await cacheManager.GetAsync(cacheManager.PrepareKeyForDefaultCache(ModelCacheEventConsumer.THEMES_PATH_CacheKey, currentThemeName, file), () =>
             {
-                var fileProvider = EngineContext.Current.Resolve<Nop.Core.Infrastructure.INopFileProvider>();
+                var fileProvider = EngineContext.Current.Resolve<INopFileProvider>();
                 var themeViewPath = $"{PluginLog.ThemeFolder}/{currentThemeName}/{file}";
                 if (fileProvider.FileExists(fileProvider.MapPath(themeViewPath)))
                     return themeViewPath;
